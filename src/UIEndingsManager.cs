@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using UnityEngine.Events;
 using System.IO;
 public class UIEndingsManager : MonoBehaviour
 {

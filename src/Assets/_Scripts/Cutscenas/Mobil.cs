@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using DialogueEditor;
 public class Mobil : MonoBehaviour
 {
     AudioSource aSource;
