@@ -108,7 +108,8 @@ public static class Game
         StringBuilder s = new StringBuilder("scene " + SceneManager.GetActiveScene().buildIndex + "\n");
         foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
         {
-            string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TextMeshProUGUI>()?.text;
+            Graphic graphic = go.GetComponent<Graphic>();
+            string text = graphic == null || !graphic.enabled ? null : (graphic as Text)?.text ?? (graphic as TextMeshProUGUI)?.text;
             if (!string.IsNullOrEmpty(text)) { s.Append("text " + go.name + ": " + text + "\n"); }
             VideoPlayer video = go.GetComponent<VideoPlayer>();
             if (video != null && video.isPlaying) { s.Append("clip " + video.clip.name + "\n"); }

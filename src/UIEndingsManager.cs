@@ -58,6 +58,7 @@ public class UIEndingsManager : MonoBehaviour
         creditEnding = false;
         textRectTransform = creditsText.GetComponent<RectTransform>();
         SecondRun = PlayerPrefs.HasKey("SecondRun");
+        PlayerPrefs.SetInt("SecondRun", 1);
         canSkip = false;
         if(SecondRun)
         {
@@ -246,7 +247,6 @@ public class UIEndingsManager : MonoBehaviour
     public void StopSwitching()
     {
         CancelInvoke("ChangeImage");
-        StartCoroutine(FadeOutPhotos());
     }
 
     IEnumerator FadeInPhotos()

@@ -66,7 +66,7 @@ public class UIStartVideos : MonoBehaviour
         StartCoroutine(PlayNext());
 
         Debug.Log("Finish Starting");
-        logoIntro = GameObject.FindGameObjectWithTag("LogoScript").GetComponent<LogoIntro>();
+        logoIntro = GameObject.FindGameObjectWithTag("LogoScript")?.GetComponent<LogoIntro>();
     }
 
 

@@ -44,7 +44,7 @@ namespace UnityEngine
 
         internal static void Log(string message, string stackTrace, LogType type)
         {
-            Console.WriteLine(message);
+            Console.WriteLine(type == LogType.Exception ? message + "\n" + stackTrace : message);
             logMessageReceived?.Invoke(message, stackTrace, type);
         }
     }

@@ -251,9 +251,9 @@ public class EventManager : MonoBehaviour
     {
         skipSubs = false;
         Debug.Log("PlayLine");
-        if(!gameManager.GetSubtitles()) {return;}
         currentLineSp = spLines[i].Split('|');
         currentLineEn = enLines[i].Split('|');
+        if(!gameManager.GetSubtitles()) {return;}
         ShowNextLine(0);
         Debug.Log(LocalizationSettings.SelectedLocale);
         

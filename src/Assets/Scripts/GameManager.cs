@@ -107,6 +107,7 @@ public class GameManager : MonoBehaviour
 
     public void SetFramerate(int framerate)
     {
+      this.framerate = framerate;
       Application.targetFrameRate = framerate;
       PlayerPrefs.SetInt("framerate", framerate);
     }
