@@ -60,7 +60,7 @@ public abstract class Juego : IDisposable
 
     protected bool Logged(string line) { return log.Contains(line); }
     protected int Count(string line) { return log.Count(l => l == line); }
-    protected void NoExceptions() { Assert.Empty(log.Where(l => l.StartsWith("EXCEPTION"))); }
+    protected void NoExceptions() { Assert.Equal("", string.Join("\n", log.Where(l => l.StartsWith("EXCEPTION")))); }
 
     // Scene 2 with the opening skipped and the run to its destination done: the player has control.
     protected void Despierto()
