@@ -58,6 +58,12 @@ public abstract class Juego : IDisposable
         throw new ArgumentException(name);
     }
 
+    protected void Until(Func<bool> condition, float seconds = 10)
+    {
+        for (int i = 0; i < seconds * 60 && !condition(); i++) { Engine.Frame(); }
+        Assert.True(condition());
+    }
+
     protected bool Logged(string line) { return log.Contains(line); }
     protected int Count(string line) { return log.Count(l => l == line); }
     protected void NoExceptions() { Assert.Equal("", string.Join("\n", log.Where(l => l.StartsWith("EXCEPTION")))); }
