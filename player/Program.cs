@@ -92,15 +92,10 @@ public static class Game
         if (arg.StartsWith("@"))
         {
             GameObject target = Engine.Find(arg.Substring(1));
-            return type == typeof(GameObject) ? target : (object)target.GetComponent<Component>(type);
+            return type == typeof(GameObject) ? target : (object)target.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
         }
         if (type == typeof(string)) { return arg; }
         return Convert.ChangeType(Number(arg), type, CultureInfo.InvariantCulture);
-    }
-
-    static T GetComponent<T>(this GameObject go, Type type) where T : Component
-    {
-        return go.GetComponents<T>().FirstOrDefault(c => type.IsInstanceOfType(c));
     }
 
     public static string Show()

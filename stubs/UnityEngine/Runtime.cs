@@ -267,7 +267,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public HashSet<string> keywords = new HashSet<string>();
+        HashSet<string> keywords = new HashSet<string>();
         public MaterialGlobalIlluminationFlags globalIlluminationFlags;
         Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
