@@ -20,6 +20,7 @@ public static class Game
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
+        FMODUnity.RuntimeManager.StudioSystem.parameters.Clear();
         if (dataPath != null) { Application.dataPath = dataPath; }
         LocalizationSettings.AvailableLocales.Locales.Clear();
         LocalizationSettings.AvailableLocales.Locales.Add(new Locale("es", "Spanish"));
@@ -62,6 +63,11 @@ public static class Game
                 GameObject what = Engine.Find(words[1]), where = Engine.Find(words[2]);
                 if (what == null || where == null) { return "no object " + (what == null ? words[1] : words[2]); }
                 what.transform.position = where.transform.position;
+                return "";
+            case "slide":
+                Slider slider = Engine.Find(words[1])?.GetComponent<Slider>();
+                if (slider == null) { return "no slider " + words[1]; }
+                slider.value = Number(words[2]);
                 return "";
             case "show":
                 return Show();
@@ -113,6 +119,12 @@ public static class Game
                 e.EventInstance.getPaused(out bool paused);
                 if (e.IsPlaying()) { s.Append("sound " + e.EventReference.Path + (paused ? " (paused)" : "") + "\n"); }
             }
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null && slider.enabled) { s.Append("slider " + go.name + ": " + slider.value.ToString(CultureInfo.InvariantCulture) + "\n"); }
+        }
+        foreach (var p in FMODUnity.RuntimeManager.StudioSystem.parameters)
+        {
+            s.Append("parameter " + p.Key + ": " + p.Value.ToString(CultureInfo.InvariantCulture) + "\n");
         }
         return s.ToString().TrimEnd();
     }

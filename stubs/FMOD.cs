@@ -36,7 +36,7 @@ namespace FMOD.Studio
 
     public class System
     {
-        Dictionary<string, float> parameters = new Dictionary<string, float>();
+        public Dictionary<string, float> parameters = new Dictionary<string, float>();
         public void setParameterByName(string name, float value) { parameters[name] = value; }
         public void getParameterByName(string name, out float value) { parameters.TryGetValue(name, out value); }
     }

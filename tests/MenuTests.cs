@@ -52,8 +52,7 @@ public class MenuTests : Juego
             new[] { "ResDropdown", "LangDropdown", "SubsDropdown", "FrameDropdown", "FullDropdown" }.Select(Texto));
         Assert.Equal((2560, 1440, 75, false, "en"), (Screen.width, Screen.height, Application.targetFrameRate, Screen.fullScreen, LocalizationSettings.SelectedLocale.Code));
         Assert.Equal((2560, 1, 1, 0), (PlayerPrefs.GetInt("resolutionWidth"), PlayerPrefs.GetInt("locale"), PlayerPrefs.GetInt("subtitles"), PlayerPrefs.GetInt("fullscreen")));
-        Get<Slider>("SensitivitySlider").value = 5;
-        Do("send UI SaveSensitivitySettings");
+        Do("slide SensitivitySlider 5", "send UI SaveSensitivitySettings");
         Screen.SetResolution(800, 600, true);
         Application.targetFrameRate = 1;
         Load(2);

@@ -130,7 +130,7 @@ public class WorldTests : Juego
         Do("send CabezaResu OnBecameVisible");
         Assert.Equal(Enemy.State.Stunt, Estado("Resu"));
         Until(() => Estado("Resu") == Enemy.State.Attack);
-        Do("move ArmaResu Player", "wait 0.1");
+        Do("wait 0.5");
         Assert.Equal(Obj("BocaResu").transform, Obj("Player").transform.parent);
         Assert.Contains("FMOD: event:/Jumpscare_Resu", log);
         Assert.Contains("Game Over 8", log);

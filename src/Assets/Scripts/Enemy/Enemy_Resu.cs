@@ -124,7 +124,7 @@ public class Enemy_Resu : Enemy
         state = State.Attack;
 
         timeCounter = 0;
-        agent.SetDestination(transform.forward*3);
+        agent.SetDestination(transform.position + transform.forward*3);
         agent.isStopped = false;
         agent.acceleration = minAcceleration;
         PlaySound(eventReferenceAttack);
