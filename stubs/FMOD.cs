@@ -1,5 +1,6 @@
 // Stand-in for FMOD for Unity: no sound is played. Each event that starts is logged with its path
 // ("FMOD: event:/..."), and the global parameters are kept, so a run shows what a player would hear.
+// A released instance counts as ended: it starts no more.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +14,7 @@ namespace FMOD.Studio
     public class EventState
     {
         public string path;
-        public bool playing, paused;
+        public bool playing, paused, released;
     }
 
     public struct EventInstance
@@ -22,13 +23,13 @@ namespace FMOD.Studio
 
         public void start()
         {
-            if (state == null) { return; }
+            if (state == null || state.released) { return; }
             state.playing = true;
             UnityEngine.Debug.Log("FMOD: " + state.path);
         }
 
         public void stop() { if (state != null) { state.playing = false; } }
-        public void release() { }
+        public void release() { if (state != null) { state.released = true; } }
         public void setPaused(bool paused) { if (state != null) { state.paused = paused; } }
         public void getPaused(out bool paused) { paused = state != null && state.paused; }
         public void set3DAttributes(ATTRIBUTES_3D attributes) { }

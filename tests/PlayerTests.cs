@@ -81,6 +81,10 @@ public class PlayerTests : Juego
         Assert.Equal(1, Brazos.GetLayerWeight(5));
         Do("hold Fire2", "wait 0.1");
         Assert.True(Brazos.GetBool("CheckPhoto"));
+        Do("release Fire2", "wait 0.1", "axis Fire2Controller 0.5", "wait 0.1");
+        Assert.True(Brazos.GetBool("CheckPhoto"));
+        Do("axis Fire2Controller 0", "wait 0.1");
+        Assert.False(Brazos.GetBool("CheckPhoto"));
         Do("release Fire2", "send Player CanChangeObj 1", "axis Mouse ScrollWheel 1", "wait 0.02", "axis Mouse ScrollWheel 0", "send Player ActivateRightHandObj");
         Assert.Contains("FMOD: event:/INT/Movil/Flip Pantalla", log);
         Assert.True(Obj("Phone").activeSelf && !Obj("Photo").activeSelf && !Obj("Decals").activeInHierarchy);
@@ -106,6 +110,8 @@ public class PlayerTests : Juego
         Do("send Reflex RestartTimer", "press Fire1", "press Fire2");
         Assert.Equal(2, Count("FMOD: event:/INT/Camara/Flash Camara"));
         Assert.Contains("FMOD: event:/Fotos/Quedan 23", log);
+        Do("axis Fire2Controller 1", "wait 0.5", "axis Fire2Controller 0", "wait 0.1");
+        Assert.Equal(4, Count("FMOD: event:/Fotos/Quedan 23"));
         for (int i = 0; i < 23; i++) { Do("send Reflex TakePhoto"); }
         Assert.Contains("Game Over 5", log);
         Assert.Equal(24, Directory.GetFiles(data, "*.png").Length);

@@ -231,8 +231,8 @@ public class WorldTests : Juego
         Assert.True(Player.GetKey());
         Assert.True(Obj("ObjetosLlave").activeSelf);
         Assert.False(Obj("Llave").activeSelf);
-        Do("move Player Puerta", "wait 0.1", "press Interact");
-        Assert.Contains("Game Over 6", log);
+        Do("move Player Puerta", "wait 0.1", "hold Interact", "wait 0.5", "release Interact");
+        Assert.Equal(1, Count("Game Over 6"));
         Assert.Equal(Enemy.State.RunAway, Estado("Leo"));
         Do("wait 1.1");
         Assert.Equal(3, Scene);
@@ -244,8 +244,8 @@ public class WorldTests : Juego
     {
         PlayerPrefs.SetInt("subtitles", 1);
         Load(2);
-        Do("move Player Puerta", "wait 0.1", "press Interact");
-        Assert.Contains("FMOD: event:/Puerta Cerrada", log);
+        Do("move Player Puerta", "wait 0.1", "hold Interact", "wait 0.5", "release Interact");
+        Assert.Equal(1, Count("FMOD: event:/Puerta Cerrada"));
         Assert.Contains("text Text_Subs: Línea 6, parte 1", Show());
         Assert.DoesNotContain("Game Over 6", log);
         Do("move Player SalaAbuelo", "wait 0.1", "send Player SetKey 1", "move Player Puerta", "wait 0.1", "press Interact");
@@ -371,10 +371,10 @@ public class WorldTests : Juego
     public void J28_EnemyAnimationEvents_StepAndKeysUnlessThePlayerHasTheKey()
     {
         Load(2);
-        Do("send ModeloLeo MakeStep", "send ModeloLeo ClinkKeys");
-        Assert.Equal(new[] { "FMOD: event:/Pasos Tierra", "FMOD: event:/Sonido llaves" }, log.Where(l => l.StartsWith("FMOD: event:/Pasos Tierra") || l.StartsWith("FMOD: event:/Sonido")));
+        Do("send ModeloLeo MakeStep", "send ModeloLeo ClinkKeys", "send ModeloLeo MakeStep", "send ModeloLeo ClinkKeys");
+        Assert.Equal(new[] { "FMOD: event:/Pasos Tierra", "FMOD: event:/Sonido llaves", "FMOD: event:/Pasos Tierra", "FMOD: event:/Sonido llaves" }, log.Where(l => l.StartsWith("FMOD: event:/Pasos Tierra") || l.StartsWith("FMOD: event:/Sonido")));
         Do("send Player SetKey 1", "send ModeloLeo ClinkKeys");
-        Assert.Equal(1, Count("FMOD: event:/Sonido llaves"));
+        Assert.Equal(2, Count("FMOD: event:/Sonido llaves"));
         NoExceptions();
     }
 

@@ -101,13 +101,13 @@ public class InputManager : MonoBehaviour
       if (paused) { return; }
       playerBe.DoObjectAction();
     }
-    if (Input.GetAxisRaw("Fire2Controller") > 0)
+    if (Input.GetAxisRaw("Fire2Controller") > 0 && !pressed)
     {
       if (paused) { return; }
         playerBe.SetObjectState(true);
         pressed = true;
     }
-    if (Input.GetAxisRaw("Fire2Controller") < 1 && pressed)
+    if (Input.GetAxisRaw("Fire2Controller") <= 0 && pressed)
     {
       if (paused) { return; }
         playerBe.SetObjectState(false);

@@ -19,6 +19,7 @@ public class EnemyAnim_Events : MonoBehaviour
 
     public void MakeStep()
     {
+        instancePasos = RuntimeManager.CreateInstance("event:/Pasos Tierra");
         instancePasos.start();
         instancePasos.release();
         instancePasos.set3DAttributes(RuntimeUtils.To3DAttributes(gameObject));
@@ -31,6 +32,7 @@ public class EnemyAnim_Events : MonoBehaviour
             return;
         }
         
+        instanceKeys = RuntimeManager.CreateInstance("event:/Sonido llaves");
         instanceKeys.start();
         instanceKeys.release();
         instanceKeys.set3DAttributes(RuntimeUtils.To3DAttributes(gameObject));

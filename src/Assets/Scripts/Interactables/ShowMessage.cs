@@ -206,6 +206,7 @@ public class ShowMessage : MonoBehaviour
                     if (player.GetKey())
                     {
                         eventManager.Ending_6();
+                        isInteractable = false;
 
                         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
@@ -214,7 +215,7 @@ public class ShowMessage : MonoBehaviour
                             enemy.GetComponent<Enemy>().RunAwayAll();
                         }
                     }
-                    else
+                    else if (Input.GetButtonDown("Interact"))
                     {
                         if (LocalizationSettings.SelectedLocale == LocalizationSettings.AvailableLocales.GetLocale("es"))
                         {
