@@ -242,7 +242,7 @@ public class PlayerBehaviour : MonoBehaviour
                     
                 interacted = true;
 
-                StartCoroutine(bw());
+                StartCoroutine(UnshowMessage());
             }
             else if (Input.GetButtonDown("Interact") && interacted)
             {
@@ -1016,7 +1016,7 @@ public class PlayerBehaviour : MonoBehaviour
         return Random.Range(1, 101);
     }
 
-    IEnumerator bw()
+    IEnumerator UnshowMessage()
     {
         yield return new WaitForSeconds(4);
         
