@@ -65,7 +65,7 @@ public class EventManager : MonoBehaviour
     {
         for (int i = 0; i < clues.Length; i++)
         {
-          if (clues[i].GetComponent<Clue>().HasBeenFound())
+          if (clues[i].HasBeenFound())
           {
             Debug.Log(clues[i]);
             decals[i].SetActive(true);
