@@ -143,9 +143,11 @@ public class WorldTests : Juego
         Load(2);
         Obj("Resu").SetActive(true);
         Do("move Player PuntoResu1", "wait 0.1");
-        for (int i = 0; i < 2; i++) { Do("send CabezaResu OnBecameVisible", "wait 0.1"); }
+        Do("send CabezaResu OnBecameVisible", "wait 0.1", "send CabezaResu OnBecameVisible", "send CabezaResu OnBecameVisible");
         Assert.Equal(Enemy.State.Stunt, Estado("Resu"));
-        Do("send CabezaResu OnBecameVisible");
+        Do("wait 2", "send CabezaResu OnBecameVisible");
+        Assert.Equal(Enemy.State.Stunt, Estado("Resu"));
+        Do("wait 2.1", "send CabezaResu OnBecameVisible");
         Assert.Equal(Enemy.State.RunAway, Estado("Resu"));
     }
 

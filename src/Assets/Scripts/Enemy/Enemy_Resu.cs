@@ -150,6 +150,7 @@ public class Enemy_Resu : Enemy
         currentSpeed = walkingSpeed / 2;
         agent.acceleration = maxAcceleration;
         anim.SetBool("StunnedRun", true);
+        isStunned = true;
         
         stuntCounter++;
     }
