@@ -42,8 +42,8 @@ public class WorldTests : Juego
         Assert.True(Parametro("Risk") > 50);
         Do("wait 2");
         Assert.Equal(Enemy.State.Attack, Estado("Leo"));
-        Do("move ArmaLeo Player", "wait 0.1");
-        Assert.Contains("Game Over 2", log);
+        Do("move ArmaLeo Player", "wait 0.1", "move ArmaLeo Destino", "wait 0.02", "move ArmaLeo Player", "wait 0.02");
+        Assert.Equal(1, Count("Game Over 2"));
         Assert.Contains("Dead", Get<Animator>("Arms").triggers);
         Do("wait 2");
         Assert.Equal(3, Scene);

@@ -34,6 +34,7 @@ public class Weapon : MonoBehaviour
             if (!isResu)
             {
                 eventManager.Ending_2();
+                gotPlayer = true;
             }
             else
             {
