@@ -165,7 +165,7 @@ public class PlayerTests : Juego
         Assert.Equal(0, Time.timeScale);
         Assert.True(Cursor.visible && Obj("PanelPause").activeInHierarchy);
         Assert.Contains("sound event:/Fotos/Quedan 24 (paused)", Show());
-        Do("press Pause");
+        Do("axis Mouse X 1", "press Pause", "axis Mouse X 0");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Cursor.visible || Obj("PanelPause").activeInHierarchy);
         Do("press Pause", "send UI ResumeUI");

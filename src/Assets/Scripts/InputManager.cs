@@ -27,6 +27,19 @@ public class InputManager : MonoBehaviour
   // Update is called once per frame
   void Update()
   {
+      if (Input.GetButtonDown("Pause"))
+      {
+        if(paused == false)
+        {
+          ui.PauseGame();
+          gameManager.PauseGame();
+          paused = true;
+        }else
+        {
+          Resume();
+        }
+      }
+
     //************* Camera Movement **************
     //Mouse
     if (Input.GetAxisRaw("Mouse X") != 0 || Input.GetAxisRaw("Mouse Y") != 0)
@@ -147,19 +160,6 @@ public class InputManager : MonoBehaviour
       if (paused) { return; }
       playerBe.SwitchRightHandObjs(-1);
     }
-
-      if (Input.GetButtonDown("Pause"))
-      {
-        if(paused == false)
-        {
-          ui.PauseGame();
-          gameManager.PauseGame();
-          paused = true;
-        }else
-        {
-          Resume();
-        }
-      }
 
   }
 
