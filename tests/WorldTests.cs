@@ -275,7 +275,7 @@ public class WorldTests : Juego
         Obj("Player").transform.position += new Vector3(2, 0, 0);
         Do("wait 4");
         Assert.Equal(1, Parametro("Zone"));
-        Assert.True(Pos("Player").x < 2);
+        Assert.Equal(0, Pos("Player").x, 2);
         Assert.DoesNotContain("Text_Interaction", Show());
         Do("wait 1.1");
         Assert.Contains("text Text_Interaction: Pulsa 'E'", Show());
@@ -289,6 +289,8 @@ public class WorldTests : Juego
     public void GrandfathersRoom_LeavingHidesTheMessage()
     {
         Load(2);
+        Do("move Player SalaAbuelo", "wait 1", "move Player Destino", "wait 5");
+        Assert.DoesNotContain("Text_Interaction", Show());
         Do("move Player SalaAbuelo", "wait 5.1", "move Player Destino", "wait 0.1");
         Assert.DoesNotContain("Text_Interaction", Show());
         Assert.Equal(0, Parametro("Zone"));
@@ -332,9 +334,9 @@ public class WorldTests : Juego
     public void J23_HintPhrase_PlaysOnceAfter120Seconds()
     {
         Load(2);
-        Do("move Player FrasePista", "wait 60", "move Player Destino", "wait 61");
+        Do("move Player FrasePista", "wait 60", "move Player Destino", "wait 30", "move Player FrasePista", "wait 31");
         Assert.DoesNotContain("FMOD: event:/Frase Pista", log);
-        Do("move Player FrasePista", "wait 120.1");
+        Do("wait 89.1");
         Assert.Contains("FMOD: event:/Frase Pista", log);
         Do("move Player Destino", "wait 0.1", "move Player FrasePista", "wait 121");
         Assert.Equal(1, Count("FMOD: event:/Frase Pista"));

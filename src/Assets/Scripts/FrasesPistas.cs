@@ -39,6 +39,7 @@ public class FrasesPistas : MonoBehaviour
       if(other.gameObject.tag == "Player")
       {
         stay =false;
+        StopAllCoroutines();
       }
     }
 

@@ -80,6 +80,7 @@ public class SalaAbuelo : MonoBehaviour
         if (other.gameObject.tag == "Player")
         {
             staying = false;
+            StopAllCoroutines();
             if (absorbCoroutine != null)
             {
                 StopCoroutine(absorbCoroutine);
@@ -131,7 +132,7 @@ public class SalaAbuelo : MonoBehaviour
     {
         while(staying)
         {
-            float step = speed * Time.deltaTime;
+            float step = speed * 0.1f;
             playerBe.transform.position = Vector3.MoveTowards(playerBe.transform.position, transform.position, step);
 
             yield return new WaitForSeconds(0.1f);
