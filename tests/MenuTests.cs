@@ -47,7 +47,7 @@ public class MenuTests : Juego
         Load(1);
         Assert.Equal(60, PlayerPrefs.GetInt("framerate"));
         Assert.Equal(0, PlayerPrefs.GetInt("subtitles"));
-        Do("send UI GoNext resolution", "send UI GoNext language", "wait 0.1", "send UI GoNext subtitles", "send UI GoNext framerate", "send UI GoPrev fullscreen");
+        Do("send UI GoNext resolution", "send UI GoNext subtitles", "send UI GoPrev fullscreen", "send UI GoNext language", "wait 0.1", "send UI GoNext framerate");
         Assert.Equal(new[] { "2560 x 1440", "English", "Yes", "75", "Windowed" },
             new[] { "ResDropdown", "LangDropdown", "SubsDropdown", "FrameDropdown", "FullDropdown" }.Select(Texto));
         Assert.Equal((2560, 1440, 75, false, "en"), (Screen.width, Screen.height, Application.targetFrameRate, Screen.fullScreen, LocalizationSettings.SelectedLocale.Code));

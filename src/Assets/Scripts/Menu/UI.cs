@@ -254,7 +254,6 @@ public class UI : MonoBehaviour
 
         StartCoroutine(SetLocale(id));
 
-        FullScreenText();
         SavePreferences(id);
         languageText.text = languages[id];
     }
@@ -264,6 +263,8 @@ public class UI : MonoBehaviour
         active = true;
         yield return LocalizationSettings.InitializationOperation;
         LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[_localeID];
+        FullScreenText();
+        SelectSubtitles(currentSubs);
         active = false;
     }
 
