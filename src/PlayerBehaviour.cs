@@ -639,8 +639,7 @@ public class PlayerBehaviour : MonoBehaviour
 
         if (reflexActive)
         {
-            if(x) { Debug.Log(reflexView.PhotosLeft()); }
-            PlaySound(eventReferencePhotos[reflexView.PhotosLeft()]);
+            if(x) { Debug.Log(reflexView.PhotosLeft()); PlaySound(eventReferencePhotos[reflexView.PhotosLeft()]); }
             //right click action for reflex
         }
         else if (phoneActive)

@@ -111,7 +111,7 @@ public class PlayerTests : Juego
         Assert.Equal(2, Count("FMOD: event:/INT/Camara/Flash Camara"));
         Assert.Contains("FMOD: event:/Fotos/Quedan 23", log);
         Do("axis Fire2Controller 1", "wait 0.5", "axis Fire2Controller 0", "wait 0.1");
-        Assert.Equal(4, Count("FMOD: event:/Fotos/Quedan 23"));
+        Assert.Equal(2, Count("FMOD: event:/Fotos/Quedan 23"));
         for (int i = 0; i < 23; i++) { Do("send Reflex TakePhoto"); }
         Assert.Contains("Game Over 5", log);
         Assert.Equal(24, Directory.GetFiles(data, "*.png").Length);
