@@ -28,7 +28,7 @@ public class Vela : MonoBehaviour
 
         currentLength = vela.transform.localScale.y;
 
-        currentSize = vela.transform.localScale.y;
+        currentSize = fuegito.transform.localScale.y;
         minSize = currentSize / 10;
         StartCoroutine(OnCoroutine());
     }
@@ -60,7 +60,7 @@ public class Vela : MonoBehaviour
         while(currentSize > minSize)
         {
             fuegito.transform.localScale /= 2;
-            currentSize = vela.transform.localScale.y;
+            currentSize = fuegito.transform.localScale.y;
             yield return new WaitForSeconds(0.2f);
         }
         fuegito.SetActive(false);

@@ -263,6 +263,8 @@ public class WorldTests : Juego
         Until(() => Logged("Game Over 1"), 12);
         Assert.Contains("FMOD: event:/Vela_Apagar", log);
         Do("wait 0.3");
+        Assert.Equal(0.25f, Obj("Fuego").transform.localScale.y);
+        Do("wait 0.6");
         Assert.False(Obj("Fuego").activeSelf);
         NoExceptions();
     }
