@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PlayerTests : Juego
@@ -32,6 +33,19 @@ public class PlayerTests : Juego
         Do("axis Vertical 1", "wait 0.5");
         Assert.True(Pos("Player").z > Pos("Destino").z);
         NoExceptions();
+    }
+
+    [Fact]
+    public void Opening_TheLineWaitsForThePlayerNotAnotherCollider()
+    {
+        PlayerPrefs.SetInt("subtitles", 1);
+        SceneManager.LoadScene(2);
+        Engine.Frame();
+        Obj("Player").transform.position = Pos("Destino");
+        Do("move Llama Cinematica", "wait 0.5");
+        Assert.DoesNotContain("Text_Subs", Show());
+        Do("move Player Cinematica", "wait 0.5");
+        Assert.Contains("text Text_Subs: Línea 1, parte 1", Show());
     }
 
     [Fact]

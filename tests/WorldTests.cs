@@ -197,6 +197,16 @@ public class WorldTests : Juego
     }
 
     [Fact]
+    public void Messages_OnceOnlyZoneWithoutSecondTextLeavesTheNextZonesMessage()
+    {
+        Load(2);
+        ShowMessage unaVez = Get<ShowMessage>("MensajeUnaVez");
+        unaVez.enAltMessage = unaVez.spAltMessage = "";
+        Do("move Player MensajeUnaVez", "wait 6", "move Player Mensaje", "wait 5");
+        Assert.Contains("text Text_Interaction: Huele a humedad", Show());
+    }
+
+    [Fact]
     public void Messages_InEnglish()
     {
         LocalizationSettings_English();

@@ -85,7 +85,7 @@ public class ShowMessage : MonoBehaviour
             }
         }
 
-        if (isCinematic && entered == false)
+        if (isCinematic && entered == false && other.gameObject.tag == "Player")
         {
             StartCoroutine(PlayLineDelay());
             entered = true;
@@ -103,7 +103,7 @@ public class ShowMessage : MonoBehaviour
     {
         yield return new WaitForSeconds(5);
 
-        if (enAltMessage != null)
+        if (!string.IsNullOrEmpty(enAltMessage))
         {
             if (LocalizationSettings.SelectedLocale == LocalizationSettings.AvailableLocales.GetLocale("es"))
             {
