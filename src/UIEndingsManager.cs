@@ -40,6 +40,7 @@ public class UIEndingsManager : MonoBehaviour
 
     private bool showingImages;
     private bool fading;
+    private bool lastPhoto;
     private bool creditEnding;
     protected FMODUnity.StudioEventEmitter eventEmitter;
     public FMODUnity.EventReference[] eventReference;
@@ -247,6 +248,7 @@ public class UIEndingsManager : MonoBehaviour
     public void StopSwitching()
     {
         CancelInvoke("ChangeImage");
+        lastPhoto = true;
     }
 
     IEnumerator FadeInPhotos()
@@ -265,6 +267,10 @@ public class UIEndingsManager : MonoBehaviour
 
     IEnumerator FadeOutPhotos()
     {
+        if (lastPhoto)
+        {
+            yield break;
+        }
         while (photoFade.a < 1 && !fading)
         {
             photoFade.a += 0.02f;

@@ -51,6 +51,17 @@ public class EndingTests : Juego
     }
 
     [Fact]
+    public void EndingScene_TheLastPhotoStaysShown()
+    {
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "Baptisterio_Data0.png"), new Texture2D(8, 8).EncodeToPNG());
+        EventManager.ending = 6;
+        Load(3);
+        Until(() => Obj("FotosJugador").activeSelf && Get<Image>("FadeFotos").color.a <= 0, 70);
+        Do("wait 5");
+        Assert.True(Get<Image>("FadeFotos").color.a <= 0);
+    }
+
+    [Fact]
     public void EndingScene_ALaterRunMaySkipAFirstMayNot()
     {
         EventManager.ending = 6;
