@@ -110,6 +110,16 @@ public class PlayerTests : Juego
     }
 
     [Fact]
+    public void MoveAndLook_NoHeadBobWithItsOptionOff()
+    {
+        Despierto();
+        typeof(Headbob).GetField("_enable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Get<Headbob>("Player"), false);
+        Vector3 camara = Obj("MainCamera").transform.localPosition;
+        Do("axis Vertical 1", "wait 1");
+        Assert.Equal(camara, Obj("MainCamera").transform.localPosition);
+    }
+
+    [Fact]
     public void J08_Photos_FlashWriteCountAndVoice()
     {
         Despierto();

@@ -53,7 +53,7 @@ public class Headbob : MonoBehaviour
     }
     public void CheckMotion()
     {
-        if(!enabled){return;}
+        if(!_enable || !enabled){return;}
         ResetPosition();
         PlayMotion(FootStepMotion());
         _camera.LookAt(FocusTarget());
