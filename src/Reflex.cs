@@ -93,6 +93,7 @@ public class Reflex : MonoBehaviour
     IEnumerator SaveImage(Texture2D screenshotTexture)
     {
         byte[] _bytes = screenshotTexture.EncodeToPNG();
+        Destroy(screenshotTexture);
         int i = 0;
         string _screenshotFilename = Application.dataPath + "/Baptisterio_Data" + i + ".png";
         for (int j = 0; j < 300; j++)
