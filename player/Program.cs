@@ -81,6 +81,7 @@ public static class Game
     {
         GameObject go = Engine.Find(objectName);
         if (go == null) { return "no object " + objectName; }
+        if (arg != null && arg.StartsWith("@") && Engine.Find(arg.Substring(1)) == null) { return "no object " + arg.Substring(1); }
         bool sent = false;
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
         {

@@ -155,6 +155,7 @@ public class WorldTests : Juego
     public void J14_EventObjects_SpawnPhotographedOrPassedAndResuClueRunsAway()
     {
         Load(2);
+        Assert.Equal("no object Nada", Game.Command("send Aparicion Spawn @Nada"));
         Do("send Aparicion Spawn @PuntoAparicion");
         Assert.Equal(Pos("PuntoAparicion"), Pos("Aparicion"));
         Assert.Contains("FMOD: event:/Aparicion/Voz", log);
